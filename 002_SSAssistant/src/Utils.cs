@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using SSAssistant.ElvoNo;
-using SSAssistant.WebAPIClients;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
