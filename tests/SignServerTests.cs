@@ -21,7 +21,7 @@ namespace Tests
 
         public static Process StartComponent()
         {
-            var process = Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ElvoNo.exe"));
+            var process = Process.Start(Path.Combine(Ui.Folder, "ElvoNo.exe"));
             Assert.True(Ui.WaitUntil(() =>
             {
                 try

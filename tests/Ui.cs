@@ -16,9 +16,10 @@ namespace Tests
     /// </summary>
     static class Ui
     {
-        private static readonly Control marshal;
+        /// <summary>The test folder, where SSAssistant.exe and its stand-ins are.</summary>
+        public static readonly string Folder = System.IO.Path.GetDirectoryName(typeof(Ui).Assembly.Location);
 
-        static Ui()
+        private static readonly Lazy<Control> marshal = new Lazy<Control>(() =>
         {
             var ready = new ManualResetEventSlim();
             Control created = null;
@@ -33,12 +34,12 @@ namespace Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
-            marshal = created;
-        }
+            return created;
+        });
 
-        public static void Run(Action action) => marshal.Invoke(action);
+        public static void Run(Action action) => marshal.Value.Invoke(action);
 
-        public static T Run<T>(Func<T> func) => (T)marshal.Invoke(func);
+        public static T Run<T>(Func<T> func) => (T)marshal.Value.Invoke(func);
 
         /// <summary>
         /// Runs action on the UI thread while the next other form that opens (a message box or a
@@ -101,6 +102,11 @@ namespace Tests
         public static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        public static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         public static object Call(object target, string name, params object[] args)
