@@ -42,8 +42,8 @@ namespace Tests
         public static T Run<T>(Func<T> func) => (T)marshal.Value.Invoke(func);
 
         /// <summary>
-        /// Runs action on the UI thread while the next other form that opens (a message box or a
-        /// file dialog) is handed to answer; returns how many forms were answered.
+        /// Runs action on the UI thread while each other form that opens (a message box or a file
+        /// dialog) is handed to answer; returns how many forms were answered.
         /// </summary>
         public static int Answering(Action<Form> answer, Action action)
         {
