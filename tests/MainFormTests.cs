@@ -38,6 +38,15 @@ namespace Tests
 
         public static bool ComponentRunning => Process.GetProcessesByName("ElvoNo").Length > 0;
 
+        public static void StopComponents()
+        {
+            foreach (var process in Process.GetProcessesByName("ElvoNo"))
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
+        }
+
         public void AllowUpdatesFrom(string origin)
         {
             File.WriteAllText(WhiteList, "{\"whiteList\": [\"" + origin + "\"]}");
@@ -70,11 +79,7 @@ namespace Tests
                 Ui.Call(Form, "StopInfoWatcher");
                 Form.Dispose();
             });
-            foreach (var process in Process.GetProcessesByName("ElvoNo"))
-            {
-                process.Kill();
-                process.WaitForExit();
-            }
+            StopComponents();
             File.WriteAllText(WhiteList, shippedWhiteList);
             Environment.SetEnvironmentVariable("MSI_STUB_PRODUCTS", null);
             File.Delete(products);

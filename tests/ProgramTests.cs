@@ -13,11 +13,7 @@ namespace Tests
         [Fact]
         public void StartsInTheTray_ExitStopsTheComponentAndEmptiesTheTempFolder()
         {
-            foreach (var process in Process.GetProcessesByName("ElvoNo"))
-            {
-                process.Kill();
-                process.WaitForExit();
-            }
+            MainFormFixture.StopComponents();
             var run = Process.Start(new ProcessStartInfo(Path.Combine(Ui.Folder, "Tests.exe"))
             {
                 UseShellExecute = false,
@@ -28,7 +24,7 @@ namespace Tests
             Assert.True(run.WaitForExit(60000));
             Assert.Equal(0, run.ExitCode);
             Assert.Equal("hidden, in the tray, component running", output.Trim());
-            Assert.Empty(Process.GetProcessesByName("ElvoNo"));
+            Assert.False(MainFormFixture.ComponentRunning);
             Assert.Empty(Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "ssassistant"), "*", SearchOption.AllDirectories));
             Assert.Contains(Directory.GetFiles(Path.Combine(Program.userProfileAppDir, "logs")), log => File.ReadAllText(log).Contains("【Application start."));
         }
@@ -52,7 +48,7 @@ namespace Tests
                     return;
                 }
                 timer.Stop();
-                Console.WriteLine($"{(form.Visible ? "shown" : "hidden")}, {(Ui.Field<NotifyIcon>(form, "notifyIcon1").Visible ? "in the tray" : "no tray icon")}, component {(Process.GetProcessesByName("ElvoNo").Length > 0 ? "running" : "stopped")}");
+                Console.WriteLine($"{(form.Visible ? "shown" : "hidden")}, {(Ui.Field<NotifyIcon>(form, "notifyIcon1").Visible ? "in the tray" : "no tray icon")}, component {(MainFormFixture.ComponentRunning ? "running" : "stopped")}");
                 string download = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "ssassistant", "SignServerUpdate");
                 Directory.CreateDirectory(download);
                 File.WriteAllText(Path.Combine(download, "update.msi"), "");
