@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -31,7 +33,13 @@ namespace Tests
             shippedWhiteList = File.ReadAllText(WhiteList);
             File.WriteAllText(products, "{3F2A6C1E-8B4D-4E7A-9C15-2D6B8E0F4A71}|ElvoNo User|1.0.0.0\n");
             Environment.SetEnvironmentVariable("MSI_STUB_PRODUCTS", products);
-            Form = Ui.Run(() => new MainForm());
+            // Shown as Application.Run shows it: minimized, it hides itself in the tray.
+            Form = Ui.Run(() =>
+            {
+                var form = new MainForm();
+                form.Show();
+                return form;
+            });
         }
 
         public string Log => Ui.Run(() => Ui.Field<TextBox>(Form, "textBox1").Text);
@@ -300,18 +308,91 @@ namespace Tests
         }
 
         [Fact]
-        public void ClosingTheWindowMinimizesItToTheTray()
+        public void StopStartAndRestartButtonsDriveTheComponent()
+        {
+            string Click(string button) => Ui.Run(() =>
+            {
+                Ui.Field<Button>(main.Form, button).PerformClick();
+                return Ui.Field<Label>(main.Form, "label_processState").Text;
+            });
+            int Component() => Assert.Single(Process.GetProcessesByName("ElvoNo")).Id;
+            // Running, and the window shown from the tray.
+            Ui.Run(() =>
+            {
+                Ui.Call(main.Form, "StartElvoNo", false);
+                Ui.Call(main.Form, "notifyIcon1_MouseDoubleClick", null, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+            });
+            try
+            {
+                Assert.Equal("未執行", Click("btnStopSignServer"));
+                Assert.False(MainFormFixture.ComponentRunning);
+
+                Assert.Equal("執行中 (53740)", Click("btnStartSignServer"));
+                int started = Component();
+
+                Assert.Equal("執行中 (53740)", Click("btnRestartSignServer"));
+                Assert.NotEqual(started, Component());
+            }
+            finally
+            {
+                Ui.Run(() => main.Form.Hide());
+            }
+        }
+
+        [Fact]
+        public void AboutShowsTheAssemblysTitleVersionAndCopyright()
+        {
+            string[] shown = null;
+
+            Ui.Answering(dialog =>
+            {
+                shown = new[] { "labelProductName", "labelVersion", "labelCopyright" }.Select(label => Ui.Field<Label>(dialog, label).Text).ToArray();
+                dialog.Close();
+            }, () => Ui.Field<ToolStripMenuItem>(main.Form, "關於AToolStripMenuItem").PerformClick());
+
+            var assembly = typeof(MainForm).Assembly;
+            Assert.Equal(new[] { assembly.GetCustomAttribute<AssemblyTitleAttribute>().Title, "版本 " + assembly.GetName().Version, assembly.GetCustomAttribute<AssemblyCopyrightAttribute>().Copyright }, shown);
+        }
+
+        [Fact]
+        public void ViewLogTakesTheFirstUncommentedFileNameOfLog4cppProperties()
+        {
+            string properties = Path.Combine(Ui.Folder, "log4cpp.properties");
+            string ViewLog()
+            {
+                int mark = main.Log.Length;
+                Ui.Run(() => Ui.Field<ToolStripMenuItem>(main.Form, "檢視LogLToolStripMenuItem").PerformClick());
+                return main.Log.Substring(mark);
+            }
+            File.Delete(properties);
+
+            Assert.Contains("無法取得 log 路徑...", ViewLog());
+
+            File.WriteAllLines(properties, new[] { "#log4cpp.appender.file.fileName = commented.log", "log4cpp.appender.file.fileName = logs/missing.log" });
+            try
+            {
+                Assert.Contains("找不到 log 檔案: " + Path.Combine(Ui.Folder, "logs/missing.log") + "\r\n", ViewLog());
+            }
+            finally
+            {
+                File.Delete(properties);
+            }
+        }
+
+        [Fact]
+        public void ClosingTheWindowKeepsTheProgramInTheTray()
         {
             Ui.Run(() =>
             {
                 main.Form.Show();
-                main.Form.WindowState = FormWindowState.Normal;
+                Assert.True(main.Form.Visible);
 
                 main.Form.Close();
 
+                // Minimizing, which then hides the window, needs a window manager, which Xvfb lacks.
                 Assert.False(main.Form.IsDisposed);
-                Assert.False(main.Form.Visible);
                 Assert.True(Ui.Field<NotifyIcon>(main.Form, "notifyIcon1").Visible);
+                main.Form.Hide();
             });
         }
     }
