@@ -44,6 +44,14 @@ namespace Tests
 
         public string Log => Ui.Run(() => Ui.Field<TextBox>(Form, "textBox1").Text);
 
+        /// <summary>Runs action and returns what MainForm logged meanwhile.</summary>
+        public string Logged(Action action)
+        {
+            int mark = Log.Length;
+            action();
+            return Log.Substring(mark);
+        }
+
         public static bool ComponentRunning => Process.GetProcessesByName("ElvoNo").Length > 0;
 
         public static void StopComponents()
@@ -66,11 +74,12 @@ namespace Tests
         /// </summary>
         public string Drop(string name, string content)
         {
-            int mark = Log.Length;
             string path = Path.Combine(Folder, name);
-            File.WriteAllText(path, content);
-            Assert.True(Ui.WaitUntil(() => !File.Exists(path)));
-            return Log.Substring(mark);
+            return Logged(() =>
+            {
+                File.WriteAllText(path, content);
+                Assert.True(Ui.WaitUntil(() => !File.Exists(path)));
+            });
         }
 
         /// <summary>Delivers WM_WTSSESSION_CHANGE, which only Windows sends.</summary>
@@ -183,15 +192,13 @@ namespace Tests
             {
                 main.AllowUpdatesFrom(origin);
             }
-            int mark = main.Log.Length;
 
-            Ui.Run(() =>
+            string log = main.Logged(() => Ui.Run(() =>
             {
                 Ui.SetField(main.Form, "getUpdateUrl", url);
                 Ui.Call(main.Form, "GetUpdate");
-            });
+            }));
 
-            string log = main.Log.Substring(mark);
             Assert.Equal(admitted, log.Contains("Update url verified."));
             Assert.Equal(!admitted, log.Contains(origin == null ? "找不到白名單" : "不受信任的更新網址"));
         }
@@ -358,12 +365,7 @@ namespace Tests
         public void ViewLogTakesTheFirstUncommentedFileNameOfLog4cppProperties()
         {
             string properties = Path.Combine(Ui.Folder, "log4cpp.properties");
-            string ViewLog()
-            {
-                int mark = main.Log.Length;
-                Ui.Run(() => Ui.Field<ToolStripMenuItem>(main.Form, "檢視LogLToolStripMenuItem").PerformClick());
-                return main.Log.Substring(mark);
-            }
+            string ViewLog() => main.Logged(() => Ui.Run(() => Ui.Field<ToolStripMenuItem>(main.Form, "檢視LogLToolStripMenuItem").PerformClick()));
             File.Delete(properties);
 
             Assert.Contains("無法取得 log 路徑...", ViewLog());
