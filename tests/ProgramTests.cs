@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using SSAssistant;
 using Xunit;
@@ -11,7 +12,7 @@ namespace Tests
     public class ProgramTests
     {
         [Fact]
-        public void StartsInTheTray_ExitStopsTheComponentAndEmptiesTheTempFolder()
+        public async Task StartsInTheTray_ExitStopsTheComponentAndEmptiesTheTempFolder()
         {
             MainFormFixture.StopComponents();
             var run = Process.Start(new ProcessStartInfo(Path.Combine(Ui.Folder, "Tests.exe"))
@@ -19,11 +20,11 @@ namespace Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
-            string output = run.StandardOutput.ReadToEnd();
+            var output = run.StandardOutput.ReadToEndAsync();
 
             Assert.True(run.WaitForExit(60000));
             Assert.Equal(0, run.ExitCode);
-            Assert.Equal("hidden, in the tray, component running", output.Trim());
+            Assert.Equal("hidden, in the tray, component running", (await output).Trim());
             Assert.False(MainFormFixture.ComponentRunning);
             Assert.Empty(Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "ssassistant"), "*", SearchOption.AllDirectories));
             Assert.Contains(Directory.GetFiles(Path.Combine(Program.userProfileAppDir, "logs")), log => File.ReadAllText(log).Contains("【Application start."));
