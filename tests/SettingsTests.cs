@@ -38,17 +38,18 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadOfABrokenFileRollsBackToTheBackupAndKeepsTheSettingsInMemory()
+        public void LoadOfABrokenFileRollsBackToTheBackupAndLoadsIt()
         {
             bool current = SSAssistant.Properties.Settings.Default.ElvoNoSwitchNotification;
-            File.WriteAllText(settingsFile + ".bak", "{\"ElvoNoSwitchNotification\":" + (!current).ToString().ToLower() + "}");
+            string backup = "{\"ElvoNoSwitchNotification\":" + (!current).ToString().ToLower() + "}";
+            File.WriteAllText(settingsFile + ".bak", backup);
             File.WriteAllText(settingsFile, "{\"ElvoNoSwitchNotification\": tru");
 
             SettingManager.Load();
 
-            Assert.False(File.Exists(settingsFile + ".bak"));
-            Assert.False(File.Exists(settingsFile));
-            Assert.Equal(current, SSAssistant.Properties.Settings.Default.ElvoNoSwitchNotification);
+            Assert.Equal(backup, File.ReadAllText(settingsFile));
+            Assert.Equal(backup, File.ReadAllText(settingsFile + ".bak"));
+            Assert.Equal(!current, SSAssistant.Properties.Settings.Default.ElvoNoSwitchNotification);
         }
     }
 }

@@ -73,13 +73,14 @@ namespace SSAssistant.Managers
                     Backup();
 
                 }
-                catch
+                catch (System.Exception e)
                 {
-                    // Any read or parse failure rolls back to the backup. The restored file is
-                    // then deleted too, so the file on disk stays absent and the settings in
-                    // memory keep their current values.
+                    // Any read or parse failure is logged and rolls back to the backup, which is
+                    // then loaded; with no backup left the file on disk stays absent and the
+                    // settings in memory keep their current values.
+                    logger.Error(e);
                     Restore();
-                    if (File.Exists(settingsFilePath)) File.Delete(settingsFilePath);
+                    Load();
                 }
             }
         }
