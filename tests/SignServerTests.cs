@@ -142,6 +142,7 @@ namespace Tests
         [InlineData("1.10.0.0", "1.9.0.0", 1)]
         [InlineData("1.2.0.0", "1.2.0.0", 0)]
         [InlineData("1.2", "1.2.0.1", -1)]
+        [InlineData("", "1.2.0.0", -1)]
         public void PackagesCompareByVersionNumbers(string version, string other, int sign)
         {
             var package = new PackageInfo("ElvoNo User", "{0}") { Version = version };

@@ -1,5 +1,6 @@
 using NLog;
 using System;
+using System.Collections.Generic;
 using System.Text;
 
 namespace SSAssistant.ElvoNo
@@ -82,13 +83,14 @@ namespace SSAssistant.ElvoNo
         }
 
         /// <summary>
-        /// 比較兩個 ElvoNo 套件的版本資訊。
+        /// 比較兩個 ElvoNo 套件的版本資訊。A version that is empty or does not parse, as when the
+        /// lookup failed, orders below every version.
         /// </summary>
         public int CompareTo(PackageInfo ssInfo)
         {
-            var v1 = new Version(Version);
-            var v2 = new Version(ssInfo.Version);
-            return v1.CompareTo(v2);
+            System.Version.TryParse(Version, out var v1);
+            System.Version.TryParse(ssInfo.Version, out var v2);
+            return Comparer<System.Version>.Default.Compare(v1, v2);
         }
 
         public override string ToString()
