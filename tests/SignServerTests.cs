@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OperationWithoutComponentAnswersEmptyAndLogsTheFailure()
+        public void OperationWithoutComponentAnswersEmptyAndLogsTheFailure_ThenFindsItOnceItRuns()
         {
             NewProcess();
             var logged = new List<string>();
@@ -98,6 +98,9 @@ namespace Tests
 
             Assert.Contains(logged, m => m.StartsWith("Call ElvoNo [get_version] failed"));
             Assert.Contains(logged, m => m.StartsWith("Call ElvoNo [isDynamicPort] failed"));
+
+            component = StartComponent();
+            Assert.Equal("1.0.0.0", Operation.GetVersion());
         }
 
         [Fact]

@@ -31,8 +31,7 @@ namespace SSAssistant.ElvoNo
         private static readonly string URL_STORAGE_FILE = Path.Combine(Program.userProfileAppDir, "atsiURL.txt");
 
         /// <summary>
-        /// Once this is set, discovery is never retried in this process, even when every probe
-        /// failed; later posts go to the empty base URL and return success=false.
+        /// Set once a /hi probe has answered; until then every post runs discovery again.
         /// </summary>
         private static bool ElvoNoCalled = false;
 
@@ -171,8 +170,6 @@ namespace SSAssistant.ElvoNo
         /// </summary>
         private static string CallElvoNo()
         {
-            // Set before probing so discovery runs at most once even when it throws.
-            ElvoNoCalled = true;
             using (HttpClient client = new HttpClient())
             {
                 // 先嘗試儲存的 URL
@@ -238,6 +235,7 @@ namespace SSAssistant.ElvoNo
             // 儲存成功的 URL
             SaveSuccessfulUrl(baseUrl);
             _url = baseUrl;
+            ElvoNoCalled = true;
             return response.Content.ReadAsStringAsync().Result;
         }
     }
