@@ -104,6 +104,11 @@ namespace SSAssistant
                                 // embedded signature.
                                 signedCms = null;
                             }
+                            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                            {
+                                // The export copy could not be written beside the file, as in a
+                                // read-only folder; the decoded signature is still returned.
+                            }
                           
                         }
                     }
