@@ -342,6 +342,7 @@ namespace SSAssistant
 
         private void StartCheckingKeepAlive()
         {
+            timerCheckingKeepAlive?.Dispose();
             timerCheckingKeepAlive = new System.Windows.Forms.Timer();
             timerCheckingKeepAlive.Tick += new EventHandler(timerCheckingKeepAlive_tick);
             // The interval is in minutes. For example, 5 gives 5 × 60000 = 300000 ms. A Forms
