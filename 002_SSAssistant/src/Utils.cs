@@ -313,7 +313,7 @@ namespace SSAssistant
             // WaitForExit with no timeout also waits for redirected output to reach EOF, so every
             // OutputDataReceived callback has run before portNums is returned.
             process.WaitForExit();
-
+            process.Dispose();
 
             return portNums;
         }
