@@ -108,6 +108,13 @@ namespace CheckDocTrackRevisions
             wordDocuments = word.Documents;
             wordDocument = null;
 
+            /* a document the user already has open in this Word instance stays open */
+            bool alreadyOpen = false;
+            foreach (Word.Document openDocument in wordDocuments)
+            {
+                alreadyOpen |= string.Equals(openDocument.FullName, Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase);
+            }
+
             try
             {
                 /* open document read-only */
@@ -140,11 +147,12 @@ namespace CheckDocTrackRevisions
 
 
 
-            /* close document */
+            /* close document, unless it was open before */
             oMissing = System.Reflection.Missing.Value;
             // Closing without saving leaves the file unchanged and raises no save prompt.
             oSaveChanges = WdSaveOptions.wdDoNotSaveChanges;
-            ((_Document)wordDocument).Close(ref oSaveChanges, ref oMissing, ref oMissing);
+            if (!alreadyOpen)
+                ((_Document)wordDocument).Close(ref oSaveChanges, ref oMissing, ref oMissing);
 
             /* cleanup */
             releaseCOMObject(wordDocument);

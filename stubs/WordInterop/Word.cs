@@ -25,7 +25,7 @@ namespace Microsoft.Office.Interop.Word
     {
     }
 
-    public interface Documents
+    public interface Documents : System.Collections.IEnumerable
     {
         Document OpenNoRepairDialog(object FileName, object ConfirmConversions, object ReadOnly, object AddToRecentFiles,
             object PasswordDocument, object PasswordTemplate, object Revert, object WritePasswordDocument,
@@ -40,6 +40,7 @@ namespace Microsoft.Office.Interop.Word
 
     public interface Document : _Document
     {
+        string FullName { get; }
         Revisions Revisions { get; }
         void Activate();
     }
