@@ -1191,7 +1191,7 @@ namespace SSAssistant
             string filePath = "";
             try
             {
-                filePath = new StringBuilder(e.FullPath).ToString();
+                filePath = e.FullPath;
                 // Created fires as soon as the name appears. The one-second wait gives the writer
                 // time to finish before the file is read.
                 Thread.Sleep(1000);
@@ -1211,7 +1211,7 @@ namespace SSAssistant
                                 // block still deletes the file.
                                 var infos = System.IO.File.ReadAllLines(filePath);
                                 getUpdateUrl = infos[0];
-                                autoUpdate = (infos[1] == "1") ? true : false;
+                                autoUpdate = infos[1] == "1";
                                 AddLog($"Find update url: {getUpdateUrl}, auto update: {autoUpdate.ToString().ToLower()}");
 
                                 // Watcher events arrive off the UI thread, so the check is
