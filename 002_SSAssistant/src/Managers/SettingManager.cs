@@ -30,11 +30,11 @@ namespace SSAssistant.Managers
                 var key = ((SettingsProperty)item).Name;
                 if (tmp.ContainsKey(key))
                 {
-                    tmp[key] = Properties.Settings.Default[(item as SettingsProperty).Name];
+                    tmp[key] = Properties.Settings.Default[key];
                 }
                 else
                 {
-                    tmp.Add(key, Properties.Settings.Default[(item as SettingsProperty).Name]);
+                    tmp.Add(key, Properties.Settings.Default[key]);
                 }
             }
             // [backup]
