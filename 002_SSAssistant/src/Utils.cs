@@ -259,8 +259,7 @@ namespace SSAssistant
             var processes = Process.GetProcessesByName(name).ToList();
             // Session id is the ownership test here, so a same-named process started by another
             // user in the same session also matches.
-            var filted = processes.FindAll(p => p.SessionId == sessionId).ToArray();
-            return filted;
+            return processes.FindAll(p => p.SessionId == sessionId).ToArray();
         }
 
         /// <summary>

@@ -102,12 +102,10 @@ namespace SSAssistant.ElvoNo
         /// </summary>
         public static bool Parse(Process process, out ProcessInfo elvoNoProcess)
         {
-            bool result = false;
-
             if (!process.ProcessName.Equals(Properties.Settings.Default.ElvoNoExeName))
             {
                 elvoNoProcess = null;
-                return result; // 不是 ElvoNo。
+                return false; // 不是 ElvoNo。
             }
 
             // The constructor is private, so Parse is the only way to build an instance.
